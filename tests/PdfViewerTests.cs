@@ -69,7 +69,7 @@ public class PdfViewerTests : BunitContext
         Assert.Equal("Print Save  Save", string.Join(" ", viewer.FindAll("button").Select(b => b.TextContent.Trim())
             .Where(t => t is "" or "Find" or "Print" or "Save" or "Draw")));
         Assert.DoesNotContain("currentColor", viewer.Markup);
-        Assert.Equal(true, Sent("render", 4).Single());
+        Assert.Equal([true], Sent("render", 4));
     }
 
     [Fact]
