@@ -60,7 +60,7 @@ export function toggleDrawing(id) {
     viewers[id].drawing = !viewers[id].drawing;
 }
 
-// The next page from from, wrapping, whose text holds the words.
+// The next page after from, wrapping, whose text holds the words.
 export async function find(id, words, from) {
     const doc = viewers[id].doc;
     for (let i = 1; i <= doc.numPages; i++) {
