@@ -7,12 +7,9 @@
  */
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazorPdf.Extensions;
 using Syvezo.BlazorPdf.Pdf;
-using System.Runtime.Versioning;
-using System.Text.Json.Serialization;
 using static Syvezo.BlazorPdf.PdfMenuItemLocation;
 
 namespace Syvezo.BlazorPdf;
