@@ -12,6 +12,6 @@ internal static class StringExtensions
         // Each of the length alphabet copies yields one random letter, so zero gives an empty
         // string.
         return new string(Enumerable.Repeat("abcdefghijklmnopqrstuvwxyz", length)
-            .Select(@as => @as[_random.Next(@as.Length)]).ToArray());
+            .Select(alphabet => alphabet[_random.Next(alphabet.Length)]).ToArray());
     }
 }
