@@ -145,7 +145,7 @@ public class PdfViewerFileUploaded
     /// </summary>
     public required string FileName { get; set; }
     /// <summary>
-    /// Gets or sets the binary contens of the file.
+    /// Gets or sets the binary contents of the file.
     /// </summary>
     public required byte[] Contents { get; set; }
 
